@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class Board : MonoBehaviour
+{
+    public List<Ring> rings = new List<Ring>();
+}
