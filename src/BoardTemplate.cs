@@ -132,7 +132,7 @@ public class BoardTemplate : ScriptableObject
                 foreach (Cell cell in ring.cells)
                 {
                     Material mat = (toggle) ? DebugMat1 : DebugMat2;
-                    cell.gameObject.AddComponent<MeshRenderer>().material = mat;
+                    cell.gameObject.GetComponent<MeshRenderer>().material = mat;
                     toggle = !toggle;
                 }
                 //set the first cell to red
@@ -143,7 +143,7 @@ public class BoardTemplate : ScriptableObject
     private void CreateTownCenterRing(Board board)
     {
 
-        float currentTotalRadius = TownCenterTemplate.Thickness;
+        float currentTotalRadius = GetTotalRadius();
 
         GameObject townCenterRing = new GameObject("Town Center Circle");
         townCenterRing.transform.SetParent(board.transform, false);
@@ -198,7 +198,7 @@ public class BoardTemplate : ScriptableObject
 
         float currentInnerRadius = TownCenterTemplate.Thickness;
 
-        float currentTotalRadius = TownCenterTemplate.Thickness;
+        float currentTotalRadius = GetTotalRadius();
 
 
         foreach (RingTemplate ringTemplate in rings)
@@ -240,6 +240,7 @@ public class BoardTemplate : ScriptableObject
             {
                 Cell cell = Cell.Instantiate<Cell>(CellPrefab);
                 cell.gameObject.name = "Cell " + ringIndex + "-" + cellNumber;
+                cell.CellIndex = cellNumber;
                 cell.transform.SetParent(ring.transform, false);
                 cell.transform.localPosition = Vector3.up * 0.01f;
                 cell.transform.rotation = Quaternion.identity;

@@ -33,7 +33,8 @@ static class Scene
     {
         New<TownManager>();
         Board board = New<Board>();
-        template.CreateGameObjects(board);
+        board.Template = template;
+        board.Generate();
         return board;
     }
 
