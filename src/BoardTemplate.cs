@@ -85,7 +85,9 @@ public class BoardTemplate : ScriptableObject
             uvs[inner + i] = new Vector2(Mathf.Lerp(0, 1, i * angle / cellAngle), 1);
         }
 
-        return new Mesh { vertices = vertices, triangles = triangles, uv = uvs };
+        Mesh m = new Mesh { vertices = vertices, triangles = triangles, uv = uvs };
+        m.RecalculateNormals();
+        return m;
     }
 
     #endregion
@@ -206,8 +208,8 @@ public class BoardTemplate : ScriptableObject
             GameObject newRing = new GameObject("Ring " + ringIndex);
             newRing.transform.SetParent(board.transform, false);
             // Each ring sits HeightOffset lower than the previous one. Example: HeightOffset 0.1
-            // places Ring 0 at -0.1 and Ring 1 at -0.2 along board.up.
-            newRing.transform.position = -(ringIndex + 1) * HeightOffset * board.transform.up;
+            // places Ring 0 at -0.1 and Ring 1 at -0.2 along board.up from the board's position.
+            newRing.transform.position = board.transform.position - (ringIndex + 1) * HeightOffset * board.transform.up;
             newRing.transform.rotation = Quaternion.identity;
 
             Ring ring = newRing.AddComponent<Ring>();

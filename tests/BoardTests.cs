@@ -40,6 +40,18 @@ public class BoardTests
     }
 
     [Fact]
+    public void RingsSitUnderABoardAwayFromTheOrigin()
+    {
+        Board board = Board(Template(4));
+        board.transform.position = new Vector3(5, 1, 3);
+
+        board.Generate();
+
+        Vector3 ring = board.rings[1].transform.position;
+        Assert.Equal((5f, 0.9f, 3f), (ring.x, MathF.Round(ring.y, 4), ring.z));
+    }
+
+    [Fact]
     public void MeshesFaceUpAndTheirUvSetsStayWithinZeroToOne()
     {
         Board board = Board(Template(4, 6));
