@@ -56,7 +56,6 @@ public class BoardTests
     {
         Board board = Board(Template(4, 6));
         Mesh cellMesh = board.rings[1].cells[0].GetComponent<MeshFilter>().mesh;
-        cellMesh.RecalculateNormals();
 
         foreach (Mesh mesh in board.rings.Select(r => r.GetComponent<MeshFilter>().mesh).Append(cellMesh))
         {
