@@ -198,7 +198,7 @@ public class BoardTemplate : ScriptableObject
         int ringIndex = 0;
         float previousRingRadius = 0;
 
-        float currentInnerRadius = TownCenterTemplate.Thickness;
+        float currentOuterRadius = TownCenterTemplate.Thickness;
 
         float currentTotalRadius = GetTotalRadius();
 
@@ -219,15 +219,15 @@ public class BoardTemplate : ScriptableObject
 
             // Radii accumulate outward from the town centre thickness. Example: centre 2 and rings
             // of 1 and 1.5 give Ring 0 from 2 to 3 and Ring 1 from 3 to 4.5.
-            previousRingRadius = currentInnerRadius;
-            currentInnerRadius = previousRingRadius + ringTemplate.Thickness;
+            previousRingRadius = currentOuterRadius;
+            currentOuterRadius = previousRingRadius + ringTemplate.Thickness;
 
             ring.Thickness = ringTemplate.Thickness;
             ring.InnerRadius = previousRingRadius;
-            ring.OuterRadius = currentInnerRadius;
+            ring.OuterRadius = currentOuterRadius;
 
             //actual mesh - subtract the overhang
-            Mesh mesh = ringTemplate.createRingMesh(previousRingRadius - Overhang, currentInnerRadius, (MeshResolutionPerCell - 1) * ringTemplate.NumberOfCells, currentTotalRadius);
+            Mesh mesh = ringTemplate.createRingMesh(previousRingRadius - Overhang, currentOuterRadius, (MeshResolutionPerCell - 1) * ringTemplate.NumberOfCells, currentTotalRadius);
             ring.gameObject.AddComponent<MeshFilter>().mesh = mesh;
             ring.gameObject.AddComponent<MeshCollider>();
             ring.gameObject.AddComponent<MeshRenderer>().material = DefaultGroundMaterial;
@@ -235,7 +235,7 @@ public class BoardTemplate : ScriptableObject
             float cellAngle = 360f / ringTemplate.NumberOfCells;
             // One cell mesh is shared by every cell in the ring; each cell is turned into place by
             // rotation instead of using its own geometry.
-            Mesh cellMesh = createCellMesh(cellAngle, previousRingRadius - Overhang, currentInnerRadius, MeshResolutionPerCell);
+            Mesh cellMesh = createCellMesh(cellAngle, previousRingRadius - Overhang, currentOuterRadius, MeshResolutionPerCell);
 
             int cellNumber = 0;
             for (int i = 0; i < ringTemplate.NumberOfCells; i++)
@@ -259,7 +259,7 @@ public class BoardTemplate : ScriptableObject
                 trans.transform.SetParent(cell.transform, false);
                 //At the middle of the cell
                 trans.transform.Rotate(0, cellAngle / 2, 0);
-                trans.transform.Translate(Vector3.forward * (currentInnerRadius + previousRingRadius) / 2);
+                trans.transform.Translate(Vector3.forward * (currentOuterRadius + previousRingRadius) / 2);
 
                 cell.BuildingPosition = trans.transform;
 
